@@ -118,7 +118,7 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Always loads location index 0; locationName is only used in the log.
+    /// Loads the location of that name.
     /// </summary>
     public void StartLocation(string locationName)
     {
@@ -128,7 +128,7 @@ public class GameManager : MonoBehaviour
         // Subscribed before SelectLocation so the load event is not missed; the handler removes
         // itself so each start spawns once.
         locationManager.OnLocationLoaded += OnLocationLoadedHandler;
-        locationManager.SelectLocation(0);
+        locationManager.SelectLocation(locationName);
 
         uiManager.ShowPlayerPanel(true);
 

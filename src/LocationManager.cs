@@ -113,16 +113,16 @@ public class LocationManager : MonoBehaviour
             Debug.Log($"Включена локация: {targetLocation.locationName}");
         }
 
-        // Invoked while the screen is black and before the player moves, so spawns use the
-        // player's old position for distance checks.
-        OnLocationLoaded?.Invoke();
-
         // 3. Переносим игрока
         if (player != null && targetLocation.spawnPoint != null)
         {
             player.position = targetLocation.spawnPoint.position;
             Debug.Log($"Игрок перемещен в {targetLocation.locationName}");
         }
+
+        // Invoked while the screen is black and after the player moves, so spawns use the
+        // player's new position for distance checks.
+        OnLocationLoaded?.Invoke();
 
         // 4. Возвращаем экран
         yield return StartCoroutine(FadeScreen(Color.clear, fadeTime / 2));
