@@ -72,6 +72,18 @@ public class GameTests
     }
 
     [Fact]
+    public void PlayerMovesByHeldKeysUnlessPaused()
+    {
+        UnityEngine.Input.Hold(KeyCode.D, true);
+        GameScene.Run(1);
+        Assert.InRange(Player.Instance.transform.position.x, 4.5f, 5.5f);
+        GameManager.Instance.MakePause();
+        Vector3 position = Player.Instance.transform.position;
+        GameScene.Run(1);
+        Assert.Equal(position, Player.Instance.transform.position);
+    }
+
+    [Fact]
     public void EscapeBacksOutOneLevel()
     {
         Press(KeyCode.Escape);
@@ -213,17 +225,18 @@ public class GameTests
         Assert.Equal(10, Shots(Ability.AbilityType.DamageBoost, 7).Select(s => Get<int>(s, "damage")).Distinct().Single());
         Assert.Equal(5, Shots(Ability.AbilityType.FireRateBoost, 25).Length);
         Assert.Equal(6, Shots(Ability.AbilityType.DoubleShot, 25).Length);
-        Assert.All(Shots(Ability.AbilityType.PierceShot, 25), s => Assert.True(Get<bool>(s, "pierce")));
+        // Shots at a near enemy hit it, and only piercing ones fly on.
+        Assert.Equal(3, Shots(Ability.AbilityType.PierceShot, 25, 3).Length);
     }
 
-    private static PetProjectile[] Shots(Ability.AbilityType type, int baseDamage)
+    private static PetProjectile[] Shots(Ability.AbilityType type, int baseDamage, float enemyX = 50)
     {
         GameScene.Build();
         GameScene.Run(0);
         GameScene.Set(Pet, "baseDamage", baseDamage);
         Ability.CreateAbility(type).ApplyEffect(Pet);
         Ability.CreateAbility(type).ApplyEffect(Pet);
-        Spawn(0, 50, 0.5f);
+        Spawn(0, enemyX, 0.5f);
         GameScene.Run(1.9f);
         return Object.FindObjectsOfType<PetProjectile>();
     }

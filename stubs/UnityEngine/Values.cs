@@ -7,6 +7,8 @@ namespace UnityEngine
     {
         public static Vector2 zero => new Vector2(0, 0);
 
+        public override string ToString() => $"({x}, {y})";
+
         public float magnitude => MathF.Sqrt(x * x + y * y);
 
         public Vector2 normalized => magnitude > 0 ? this * (1 / magnitude) : zero;
@@ -29,6 +31,8 @@ namespace UnityEngine
     public record struct Vector3(float x, float y, float z)
     {
         public static Vector3 one => new Vector3(1, 1, 1);
+
+        public override string ToString() => $"({x}, {y}, {z})";
 
         public Vector3 normalized
         {
