@@ -11,7 +11,7 @@ namespace UnityEngine
     {
         public Vector2 linearVelocity;
         public float linearDamping;
-        public float mass = 1;
+        private readonly float mass = 1;
 
         public void AddForce(Vector2 force, ForceMode2D mode) => linearVelocity += force / mass;
 
