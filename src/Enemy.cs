@@ -18,7 +18,7 @@ public abstract class Enemy : MonoBehaviour
 
     [SerializeField] protected int currentHealth;
 
-    private bool IsDead = false;
+    private bool isDead = false;
 
     private Color originalColor;
 
@@ -121,9 +121,9 @@ public abstract class Enemy : MonoBehaviour
     {
         currentHealth -= damage;
 
-        // The IsDead flag keeps a second lethal hit from rewarding experience and counting the
+        // The isDead flag keeps a second lethal hit from rewarding experience and counting the
         // death twice.
-        if (currentHealth <= 0 && !IsDead)
+        if (currentHealth <= 0 && !isDead)
         {
             Die();
         }
@@ -145,7 +145,7 @@ public abstract class Enemy : MonoBehaviour
 
     public virtual void Die()
     {
-        IsDead = true;
+        isDead = true;
         if (Player.Instance != null)
         {
             Player.Instance.GetExp(experienceReward);
